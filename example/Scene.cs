@@ -34,7 +34,7 @@ public static class Scene
 		// The game's own layer, a project setting.
 		LayerMask.layers["Revived"] = 8;
 
-		GameObject camera = Make( "camera", 0, 10 );
+		GameObject camera = Make( "camera", 0, 0 );
 		camera.transform.localPosition = new Vector3( 0, 10, -10 );
 		View = Add<Camera>( camera );
 		Add<CameraFollower>( camera, "m_minDeadOrthoSize", 3f );
@@ -124,7 +124,7 @@ public static class Scene
 	public static void Run ( float seconds, params KeyCode[] keys )
 	{
 		Input.SetKeys( keys );
-		for (int i = 0; i < Math.Round( seconds * 30 ); i++)
+		for (int i = 0; i < Math.Round( seconds / Time.deltaTime ); i++)
 		{
 			Engine.Frame();
 		}

@@ -51,7 +51,7 @@ namespace UnityEngine
 				return false;
 			}
 			WaitForSeconds wait = r.body.Current as WaitForSeconds;
-			r.frame = Time.frameCount + System.Math.Max( 1, wait == null ? 1 : (int)System.Math.Ceiling( wait.m_seconds * 30 - 0.001 ) );
+			r.frame = Time.frameCount + System.Math.Max( 1, (int)System.Math.Ceiling( (wait == null ? 0 : wait.m_seconds) / Time.deltaTime - 0.001 ) );
 			return true;
 		}
 
