@@ -80,8 +80,7 @@ public class CameraFollower : MonoBehaviour {
 			}
 			else
 			{
-				float t = m_minDeadOrthoSize;
-				GetComponent<Camera>().orthographicSize = Mathf.SmoothDamp(GetComponent<Camera>().orthographicSize, t, ref m_orthoVelocity, 3);
+				GetComponent<Camera>().orthographicSize = Mathf.SmoothDamp(GetComponent<Camera>().orthographicSize, m_minDeadOrthoSize, ref m_orthoVelocity, 3);
 			}
 		}
 	}
