@@ -89,7 +89,7 @@ public class FuelDisplay : MonoBehaviour {
 			}
 			else
 			{
-				SetText( m_fuelText, string.Empty + string.Format( "{0:0.00} seconds", Probe.CurrentProbe.Fuel ) );
+				SetText( m_fuelText, string.Format( "{0:0.00} seconds", Probe.CurrentProbe.Fuel ) );
 			}
 
 			// Bar height is fuel / 10. 10 seconds fills the bar, and 5 shows half.
