@@ -9,7 +9,7 @@ using Xunit;
 // One test a job of ../shared/jobs.md, in the start's scene, then the rules the jobs rest on.
 public class JobTests
 {
-	const float Frame = 1 / 30f;
+	static readonly float Frame = Time.deltaTime;
 
 	// Runs frames with the keys held until done, for a minute at most.
 	static void Until ( System.Func<bool> done, params KeyCode[] keys )
