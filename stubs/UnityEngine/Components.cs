@@ -36,9 +36,10 @@ namespace UnityEngine
 			{
 				for (Transform t = transform; t; t = t.parent)
 				{
-					if (t.GetComponent<Rigidbody>())
+					Rigidbody body = t.GetComponent<Rigidbody>();
+					if (body)
 					{
-						return t.GetComponent<Rigidbody>();
+						return body;
 					}
 				}
 				return null;
